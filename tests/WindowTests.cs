@@ -51,4 +51,26 @@ public class WindowTests
 			Assert.Equal(new Size(530, 170), form.Size);
 		}
 	}
+
+	[Fact]
+	public void LockingStoresItselfAndStopsWheelZoomAndReset()
+	{
+		using (InstrumentForm form = Panel.Start())
+		{
+			ToolStripMenuItem reset = Panel.Field<ToolStripMenuItem>(form, "mnuResetZoom");
+			Panel.Click(form, "mnuLockInstrument");
+			Assert.Equal("True", IniFiles.ReadInstrumentIni("Window", "Top"));
+			Assert.False(reset.Enabled);
+			Wheel(form, 120);
+			Assert.Equal(new Size(500, 160), form.Size);
+			// A locked panel is not dragged: the press ends before Windows' drag call.
+			Panel.Press(form, Panel.Background);
+
+			Panel.Click(form, "mnuLockInstrument");
+			Assert.Equal("False", IniFiles.ReadInstrumentIni("Window", "Top"));
+			Assert.True(reset.Enabled);
+			Wheel(form, 120 * 4);
+			Assert.Equal(new Size(515, 165), form.Size);
+		}
+	}
 }

@@ -392,6 +392,7 @@ public sealed class InstrumentForm : Form
 		this.mnuLockInstrument.Text = "Position &fixieren";
 		this.mnuLockInstrument.ToolTipText = "Bewegung und Zooming des Instrumentes deaktivieren.";
 		this.mnuLockInstrument.Click += new System.EventHandler(this.mnuLockInstrument_Click);
+		this.mnuLockInstrument.CheckedChanged += new System.EventHandler(this.mnuLockInstrument_CheckedChanged);
 		// 
 		// mnuShowBezel
 		// 
