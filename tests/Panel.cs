@@ -47,19 +47,13 @@ internal static class Panel
 
 	public static void Call(object target, string name, params object[] args)
 	{
-		for (Type type = target.GetType(); ; type = type.BaseType)
+		try
 		{
-			MethodInfo method = type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-			if (method == null) continue;
-			try
-			{
-				method.Invoke(target, args);
-			}
-			catch (TargetInvocationException e)
-			{
-				throw e.InnerException;
-			}
-			return;
+			target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			throw e.InnerException;
 		}
 	}
 

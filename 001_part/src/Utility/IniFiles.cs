@@ -75,7 +75,8 @@ namespace Utility
 
 		private static int FindKey(List<string> lines, int start, string key)
 		{
-			for (int i = start + 1; i < SectionEnd(lines, start); i++)
+			int end = SectionEnd(lines, start);
+			for (int i = start + 1; i < end; i++)
 			{
 				int equals = lines[i].IndexOf('=');
 				if (key != null && equals > 0 && string.Equals(lines[i].Substring(0, equals).Trim(), key, StringComparison.OrdinalIgnoreCase)) return i;
