@@ -54,6 +54,16 @@ public class SettingsTests
 				((Button)controls["btnCancel"]).PerformClick();
 			});
 			Assert.Equal(before, File.ReadAllText(ApplicationSettings.iniPathInstrument));
+
+			// Back to 25 kHz: the spacing shows as 25 and the positions still reach the knobs.
+			Settings(form, controls =>
+			{
+				((ComboBox)controls["cmbFrequencySpacing"]).SelectedIndex = 0;
+				((NumericUpDown)controls["numRotationPositions"]).Value = 5;
+				((Button)controls["btnOK"]).PerformClick();
+			});
+			Assert.Equal(25, Panel.Element<SliderBase>(form, "SystemFrequencySpacing").Value);
+			Assert.Equal(5, Panel.Element<Scale>(form, "radioCom2NS430Scale").Maximum);
 		}
 	}
 }

@@ -153,7 +153,12 @@ public sealed class InstrumentForm : Form
 
 	private void KeyDownHandler(Object sender, KeyEventArgs e)
 	{
-		// Keys other than numpad + and - leave the factor unchanged but still reapply and save it.
+		// A locked instrument does not zoom, as with the mouse wheel. Unlocked, keys other than
+		// numpad + and - leave the factor unchanged but still reapply and save it.
+		if (this.lockInstrument)
+		{
+			return;
+		}
 		double scaleZoom = 0.0;
 
 		if (e.KeyCode == Keys.Add)
@@ -281,8 +286,8 @@ public sealed class InstrumentForm : Form
 				systemFrequencySpacing = IniFiles.ReadInstrumentIni("Avionics", "Frequency Spacing");
 			}
 
-			// Wert aus INI-Datei zuweisen
-			((widget.Instrument.GetObject("SystemFrequencySpacing") as SliderBase)).Value = Convert.ToDouble(systemFrequencySpacing);
+			// Wert aus INI-Datei zuweisen ("25KHZ" shows as 25, a stored number as itself)
+			((widget.Instrument.GetObject("SystemFrequencySpacing") as SliderBase)).Value = Convert.ToDouble(systemFrequencySpacing.Replace("KHZ", ""));
 
 			//Wert an Funkgeraete zuweisen
 			if (IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions") != null)
@@ -498,6 +503,8 @@ public sealed class InstrumentForm : Form
 		if (InstrumentSettings.lockInstrument == true)
 		{
 			widget.ContextMenuStrip = null;
+			// The launcher's lock holds even where the INI has no position or lock stored yet.
+			this.mnuLockInstrument.Checked = this.lockInstrument = true;
 		}
 		// A Forms timer rejects intervals below 1, so valueReadInterval must be at least 1.
 		updateTimer.Interval = InstrumentSettings.valueReadInterval;
