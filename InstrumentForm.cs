@@ -186,8 +186,8 @@ public sealed class InstrumentForm : Form
 
 		// The position is stored relative to its screen. A window at X=2020 on a screen starting
 		// at 1920 stores 100, so it lands the same way if screen origins shift.
-		int x = (int)Location.X - screenNoOffsetX;
-		int y = (int)Location.Y - screenNoOffsetY;
+		int x = Location.X - screenNoOffsetX;
+		int y = Location.Y - screenNoOffsetY;
 
 
 		// Die Daten in die INI-Datei schreiben
@@ -287,7 +287,7 @@ public sealed class InstrumentForm : Form
 			}
 
 			// Wert aus INI-Datei zuweisen ("25KHZ" shows as 25, a stored number as itself)
-			((widget.Instrument.GetObject("SystemFrequencySpacing") as SliderBase)).Value = Convert.ToDouble(systemFrequencySpacing.Replace("KHZ", ""));
+			(widget.Instrument.GetObject("SystemFrequencySpacing") as SliderBase).Value = Convert.ToDouble(systemFrequencySpacing.Replace("KHZ", ""));
 
 			//Wert an Funkgeraete zuweisen
 			if (IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions") != null)
@@ -808,11 +808,11 @@ public sealed class InstrumentForm : Form
 			this.grpNAV.Visible = InstrumentSettings.showBezel;
 			if (this.grpNAV.Visible == true)
 			{
-				this.mnuShowBezel.Text = ("Rahmen aus");
+				this.mnuShowBezel.Text = "Rahmen aus";
 			}
 			else
 			{
-				this.mnuShowBezel.Text = ("Rahmen ein");
+				this.mnuShowBezel.Text = "Rahmen ein";
 			}
 			this.mnuShowBezel.Checked = false;
 		}
@@ -1101,7 +1101,7 @@ public sealed class InstrumentForm : Form
 					sldrActiveSingleDigit.Value = RadioData.data.NAV2STBY / 100d;
 				}
 			}
-			//        ' AV Power
+			// AV Power
 			SetAvionicsPower(AcfSystemsData.data.AvionicsPowerOn > 0);
 			ButtonData.getButtonPress();
 			// Only these four names are handled and cleared. Any other pending button value stays
