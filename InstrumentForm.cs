@@ -21,10 +21,10 @@ using Utility;
 public sealed class InstrumentForm : Form
 {
 	private bool lockInstrument;
-	private Slider sldrStandbySingleDigit;
-	private Slider sldrStandbyMultiDigit;
-	private Slider sldrActiveMultiDigit;
-	private Slider sldrActiveSingleDigit;
+	private Slider sldrComActive;
+	private Slider sldrComStandby;
+	private Slider sldrNavActive;
+	private Slider sldrNavStandby;
 	private Slider sldrCom;
 	private Joint jntComCenter;
 
@@ -471,10 +471,10 @@ public sealed class InstrumentForm : Form
 	{
 		// These names must match the objects in the instrument stream. A missing one casts to null
 		// and fails at first use below.
-		sldrStandbySingleDigit = widget.Instrument.GetObject("StandbySlider_1000000Hz") as Slider;
-		sldrStandbyMultiDigit = widget.Instrument.GetObject("StandbySlider_200KHz") as Slider;
-		sldrActiveMultiDigit = widget.Instrument.GetObject("ActiveSlider_10MHz") as Slider;
-		sldrActiveSingleDigit = widget.Instrument.GetObject("ActiveSlider_1MHz") as Slider;
+		sldrComActive = widget.Instrument.GetObject("StandbySlider_1000000Hz") as Slider;
+		sldrComStandby = widget.Instrument.GetObject("StandbySlider_200KHz") as Slider;
+		sldrNavActive = widget.Instrument.GetObject("ActiveSlider_10MHz") as Slider;
+		sldrNavStandby = widget.Instrument.GetObject("ActiveSlider_1MHz") as Slider;
 		jntComCenter = widget.Instrument.GetObject("ComHandCenter") as Joint;
 		sldrCom = widget.Instrument.GetObject("ComRotarySwitch") as Slider;
 		jntComQCenter = widget.Instrument.GetObject("ComQHandCenter") as Joint;
@@ -1074,31 +1074,31 @@ public sealed class InstrumentForm : Form
 					{
 						// 25 kHz values are scaled by 100 and 8.33 kHz values by 1000, so a raw
 						// 12345 shows as 123.45 and a raw 123450 as 123.450.
-						sldrStandbySingleDigit.Value = RadioData.data.COM1 / 100d;
-						sldrStandbyMultiDigit.Value = RadioData.data.COM1STBY / 100d;
+						sldrComActive.Value = RadioData.data.COM1 / 100d;
+						sldrComStandby.Value = RadioData.data.COM1STBY / 100d;
 					}
 					else
 					{
-						sldrStandbySingleDigit.Value = RadioData.data.COM1_833 / 1000d;
-						sldrStandbyMultiDigit.Value = RadioData.data.COM1STBY_833 / 1000d;
+						sldrComActive.Value = RadioData.data.COM1_833 / 1000d;
+						sldrComStandby.Value = RadioData.data.COM1STBY_833 / 1000d;
 					}
-					sldrActiveMultiDigit.Value = RadioData.data.NAV1 / 100d;
-					sldrActiveSingleDigit.Value = RadioData.data.NAV1STBY / 100d;
+					sldrNavActive.Value = RadioData.data.NAV1 / 100d;
+					sldrNavStandby.Value = RadioData.data.NAV1STBY / 100d;
 				}
 				else if (this.onSide == 2)
 				{
 					if (systemFrequencySpacing == "25KHZ")
 					{
-						sldrStandbySingleDigit.Value = RadioData.data.COM2 / 100d;
-						sldrStandbyMultiDigit.Value = RadioData.data.COM2STBY / 100d;
+						sldrComActive.Value = RadioData.data.COM2 / 100d;
+						sldrComStandby.Value = RadioData.data.COM2STBY / 100d;
 					}
 					else
 					{
-						sldrStandbySingleDigit.Value = RadioData.data.COM2_833 / 1000d;
-						sldrStandbyMultiDigit.Value = RadioData.data.COM2STBY_833 / 1000d;
+						sldrComActive.Value = RadioData.data.COM2_833 / 1000d;
+						sldrComStandby.Value = RadioData.data.COM2STBY_833 / 1000d;
 					}
-					sldrActiveMultiDigit.Value = RadioData.data.NAV2 / 100d;
-					sldrActiveSingleDigit.Value = RadioData.data.NAV2STBY / 100d;
+					sldrNavActive.Value = RadioData.data.NAV2 / 100d;
+					sldrNavStandby.Value = RadioData.data.NAV2STBY / 100d;
 				}
 			}
 			// AV Power
