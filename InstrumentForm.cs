@@ -69,8 +69,8 @@ public sealed class InstrumentForm : Form
 	private double zoomScaleFactor = 1.0;
 	private int onSide = 1;
 	private string systemFrequencySpacing = "25KHZ";
-	private int selectedRadioComNav = 4;
-	private int selectedRadioComNavNS430 = 4;
+	private int comSliderPositions = 4;
+	private int com2SliderPositions = 4;
 
 	public InstrumentForm()
 	{
@@ -293,11 +293,11 @@ public sealed class InstrumentForm : Form
 			if (IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions") != null)
 			{
 				// Config-Datei lesen
-				selectedRadioComNav = Convert.ToInt32(IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions"));
+				comSliderPositions = Convert.ToInt32(IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions"));
 			}
 
-			radioComNavScale.Maximum = selectedRadioComNav;
-			radioComNavNS430Scale.Maximum = selectedRadioComNav;
+			radioComNavScale.Maximum = comSliderPositions;
+			radioComNavNS430Scale.Maximum = comSliderPositions;
 			// comMaximum mirrors the scale maximum, and the wrap detection in frequencyChanged and
 			// frequencyQChanged compares against it.
 			comMaximum = radioComNavNS430Scale.Maximum;
@@ -306,12 +306,12 @@ public sealed class InstrumentForm : Form
 			if (IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions") != null)
 			{
 				// Config-Datei lesen
-				selectedRadioComNavNS430 = Convert.ToInt32(IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions"));
+				com2SliderPositions = Convert.ToInt32(IniFiles.ReadInstrumentIni("Avionics", "Number Of Rotation Slider Positions"));
 			}
 
 			// Maximum-Skalierung in Pseudo-Funkgeräte setzen
-			radioCom2_833Scale.Maximum = selectedRadioComNavNS430;
-			radioCom2NS430Scale.Maximum = selectedRadioComNavNS430;
+			radioCom2_833Scale.Maximum = com2SliderPositions;
+			radioCom2NS430Scale.Maximum = com2SliderPositions;
 			com2Maximum = radioCom2NS430Scale.Maximum;
 		}
 		catch
