@@ -516,7 +516,7 @@ public sealed class InstrumentForm : Form
 	{
 		var comChanged = sldrCom.Value;
 
-		string soundEvent = "";
+		string turnDirection = "";
 
 		// Wrap detection on a slider running from 0 to comMaximum. With a maximum of 4: 0→4 counts
 		// as "Up", 4→0 as "Down", 3→2 as "Up" and 2→3 as "Down". An unchanged value sends nothing.
@@ -524,26 +524,26 @@ public sealed class InstrumentForm : Form
 		// interface.
 		if (comChanged == comMaximum && comChangedOld == 0)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
 		else if (comChanged == 0 && comChangedOld == comMaximum)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 		}
 		else if (comChangedOld > comChanged)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
 		else if (comChangedOld < comChanged)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 
 		}
 
 		comChangedOld = comChanged;
 
 
-		if (soundEvent == "Up")
+		if (turnDirection == "Up")
 		{
 			// Only the exact string "25KHZ" selects the 25 messages; any other spacing value sends
 			// the 50 variants. If onSide is neither 1 nor 2, nothing is sent.
@@ -571,7 +571,7 @@ public sealed class InstrumentForm : Form
 			}
 
 		}
-		else if (soundEvent == "Down")
+		else if (turnDirection == "Down")
 		{
 			if (systemFrequencySpacing == "25KHZ")
 			{
@@ -602,32 +602,32 @@ public sealed class InstrumentForm : Form
 	{
 		var comQChanged = sldrComQB.Value;
 
-		string soundEvent = "";
+		string turnDirection = "";
 
 		// The Q knob uses comMaximum too, so its wrap point follows the same INI count as the main
 		// COM knob.
 		if (comQChanged == comMaximum && comQChangedOld == 0)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
 		else if (comQChanged == 0 && comQChangedOld == comMaximum)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 		}
 		else if (comQChangedOld > comQChanged)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
 		else if (comQChangedOld < comQChanged)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 
 		}
 
 		comQChangedOld = comQChanged;
 
 
-		if (soundEvent == "Up")
+		if (turnDirection == "Up")
 		{
 			if (systemFrequencySpacing == "25KHZ")
 			{
@@ -653,7 +653,7 @@ public sealed class InstrumentForm : Form
 			}
 
 		}
-		else if (soundEvent == "Down")
+		else if (turnDirection == "Down")
 		{
 			if (systemFrequencySpacing == "25KHZ")
 			{
@@ -684,33 +684,33 @@ public sealed class InstrumentForm : Form
 
 	private void rotaryChanged(object sender, EventArgs e)
 	{
-		var comChanged = sldrCom2.Value;
-		string soundEvent = "";
+		var com2Changed = sldrCom2.Value;
+		string turnDirection = "";
 
 		// The second pair of knobs wraps at com2Maximum and sends channel or QB messages whatever
 		// the spacing.
-		if (comChanged == com2Maximum && com2ChangedOld == 0)
+		if (com2Changed == com2Maximum && com2ChangedOld == 0)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
-		else if (comChanged == 0 && com2ChangedOld == com2Maximum)
+		else if (com2Changed == 0 && com2ChangedOld == com2Maximum)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 		}
-		else if (com2ChangedOld > comChanged)
+		else if (com2ChangedOld > com2Changed)
 		{
-			soundEvent = "Up";
+			turnDirection = "Up";
 		}
-		else if (com2ChangedOld < comChanged)
+		else if (com2ChangedOld < com2Changed)
 		{
-			soundEvent = "Down";
+			turnDirection = "Down";
 
 		}
 
-		com2ChangedOld = comChanged;
+		com2ChangedOld = com2Changed;
 
 
-		if (soundEvent == "Up")
+		if (turnDirection == "Up")
 		{
 			if (onSide == 1)
 			{
@@ -721,7 +721,7 @@ public sealed class InstrumentForm : Form
 				AvionicsLink.SendMessageInterface("BN2_COM2_Channel");
 			}
 		}
-		else if (soundEvent == "Down")
+		else if (turnDirection == "Down")
 		{
 			if (onSide == 1)
 			{
@@ -738,30 +738,30 @@ public sealed class InstrumentForm : Form
 	{
 		var com2QChanged = sldrCom2QB.Value;
 
-		string soundEventCom2 = "";
+		string turnDirection = "";
 
 		if (com2QChanged == com2Maximum && com2QChangedOld == 0)
 		{
-			soundEventCom2 = "Up";
+			turnDirection = "Up";
 		}
 		else if (com2QChanged == 0 && com2QChangedOld == com2Maximum)
 		{
-			soundEventCom2 = "Down";
+			turnDirection = "Down";
 		}
 		else if (com2QChangedOld > com2QChanged)
 		{
-			soundEventCom2 = "Up";
+			turnDirection = "Up";
 		}
 		else if (com2QChangedOld < com2QChanged)
 		{
-			soundEventCom2 = "Down";
+			turnDirection = "Down";
 
 		}
 
 		com2QChangedOld = com2QChanged;
 
 
-		if (soundEventCom2 == "Up")
+		if (turnDirection == "Up")
 		{
 			if (onSide == 1)
 			{
@@ -772,7 +772,7 @@ public sealed class InstrumentForm : Form
 				AvionicsLink.SendMessageInterface("BN2_COM2_QB");
 			}
 		}
-		else if (soundEventCom2 == "Down")
+		else if (turnDirection == "Down")
 		{
 			if (onSide == 1)
 			{
